@@ -42,26 +42,16 @@ namespace MTV3D65
 	/// </summary>
 	public abstract class TVObject
 	{
-		private static string currentDebugFile;
+		/// <summary>
+		/// The debug file given to the engine that was set up last.
+		/// </summary>
+		internal static string DebugFile;
 		private static int lastId;
 		internal readonly int Id = NextId();
 
 		internal static int NextId()
 		{
 			return ++lastId;
-		}
-
-		internal static void SetCurrentDebugFile(string file)
-		{
-			currentDebugFile = file;
-		}
-
-		/// <summary>
-		/// The debug file of the engine that was set up last.
-		/// </summary>
-		protected virtual string DebugFile
-		{
-			get { return currentDebugFile; }
 		}
 
 		protected void Log(string method, params object[] args)
@@ -81,20 +71,10 @@ namespace MTV3D65
 	public class TVEngine : TVObject
 	{
 		private readonly TVViewport viewport = new TVViewport();
-		private string debugFile;
-
-		/// <summary>
-		/// The engine keeps writing to its own file, even after another engine was set up.
-		/// </summary>
-		protected override string DebugFile
-		{
-			get { return debugFile; }
-		}
 
 		public void SetDebugFile(string file)
 		{
-			debugFile = file;
-			SetCurrentDebugFile(file);
+			DebugFile = file;
 			File.WriteAllText(file, "");
 			Log("SetDebugFile", file);
 		}

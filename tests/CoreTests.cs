@@ -356,6 +356,7 @@ namespace Tests
 			var windowed = new EngineSettings { DebugFile = settings.DebugFile };
 			foreach (var incomplete in new[] { fullscreen, windowed })
 			{
+				// A plain Core, so that its private Idle handler is found on its own type below.
 				var failed = new Core();
 				Exception rejected = null;
 				// On a thread of its own: under Mono, a message loop that an exception has left
