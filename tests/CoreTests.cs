@@ -10,7 +10,14 @@ using Xunit;
 
 namespace Tests
 {
-	interface ITestService : IService
+	interface ITraced
+	{
+	}
+
+	/// <summary>
+	/// Inherits another interface before IService.
+	/// </summary>
+	interface ITestService : ITraced, IService
 	{
 	}
 
@@ -31,7 +38,18 @@ namespace Tests
 		}
 	}
 
-	class TestService : Service, ITestService
+	/// <summary>
+	/// An abstract service between Service and its implementations, never created itself.
+	/// </summary>
+	abstract class BaseService : Service
+	{
+		protected BaseService(ICore core)
+			: base(core)
+		{
+		}
+	}
+
+	class TestService : BaseService, ITestService
 	{
 		public TestService(ICore core)
 			: base(core)
@@ -173,6 +191,9 @@ namespace Tests
 		{
 			get { return 5; }
 		}
+
+		[ServiceDependency]
+		public ITestService Service { get; set; }
 	}
 
 	class Dependent : IMissingService
@@ -309,6 +330,7 @@ namespace Tests
 				core.Exit();
 			});
 
+			Assert.IsType<TestService>(manual.Service);
 			var loaded = Gui.Between(log, 0);
 			Assert.Contains("Manual.Initialize", loaded.First(l => l.Contains("Manual.")));
 			Gui.EachFrame(loaded, "Early.Draw", "Manual.Draw", "Late.Draw");

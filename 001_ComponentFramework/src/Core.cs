@@ -253,8 +253,8 @@ namespace ComponentFramework
 		private void InitializeModules()
 		{
 			// Only the assembly of the concrete Core subclass is scanned, so modules in other
-			// assemblies are never found automatically.
-			foreach (Type type in GetType().Assembly.GetTypes().Where(t => t.IsClass))//loop through all types
+			// assemblies are never found automatically. Abstract classes cannot be constructed.
+			foreach (Type type in GetType().Assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract))//loop through all types
 			{
 				bool isComponent = false, isService = false;
 				Type curType = type.BaseType;
@@ -302,12 +302,12 @@ namespace ComponentFramework
 						bool derivesService = false;
 
 						var toProcess1 = intMutable.GetInterfaces();
-						// Follows only the first inherited interface at each level, so an IService
-						// reached through a second inherited interface is not detected.
+						// An interface's GetInterfaces lists every interface it inherits, at any
+						// depth, so IService is found wherever it stands in that list.
 						while(toProcess1.Length > 0 && !derivesService)
 						{
 							var curInterface = toProcess1[0];
-							derivesService = curInterface == typeof(IService);
+							derivesService = toProcess1.Contains(typeof(IService));
 							toProcess1 = curInterface.GetInterfaces();
 						}
 
@@ -441,11 +441,10 @@ namespace ComponentFramework
 
 		private void SynchronizeLists()
 		{
-			// Components added at runtime are initialized without InjectServices, so their service
-			// properties stay unset unless the caller injected them.
 			foreach(Component c in componentsToAdd)
 			{
 				Component current = c;
+				InjectServices(current);
 				current.Initialize();
 				components.Add(current);
 				// List.Sort is unstable, so components with equal Order may change relative order
