@@ -264,10 +264,10 @@ namespace ComponentFramework
 				// depend on curType and only decide whether a match counts.
 				while(curType != typeof(Object) && !isComponent && ! isService)
 				{
-					var attrs = type.GetCustomAttributes(
+					var autoLoad = type.GetCustomAttributes(
 						typeof(AutoLoadAttribute), true).FirstOrDefault() as AutoLoadAttribute;
-					if (attrs != null
-						&& (attrs.RunModeRestriction == RunMode.None || attrs.RunModeRestriction == runMode))
+					if (autoLoad != null
+						&& (autoLoad.RunModeRestriction == RunMode.None || autoLoad.RunModeRestriction == runMode))
 						isComponent |= curType == typeof(Component);
 
 					if (type.GetCustomAttributes(typeof(DisableAttribute), true).Length == 0)
@@ -298,32 +298,31 @@ namespace ComponentFramework
 					var serviceInterfaces = new List<Type>();
 					foreach(var interf in type.GetInterfaces())
 					{
-						var intMutable = interf;
 						bool derivesService = false;
 
-						var toProcess1 = intMutable.GetInterfaces();
+						var interfacesToCheck = interf.GetInterfaces();
 						// An interface's GetInterfaces lists every interface it inherits, at any
 						// depth, so IService is found wherever it stands in that list.
-						while(toProcess1.Length > 0 && !derivesService)
+						while(interfacesToCheck.Length > 0 && !derivesService)
 						{
-							var curInterface = toProcess1[0];
-							derivesService = toProcess1.Contains(typeof(IService));
-							toProcess1 = curInterface.GetInterfaces();
+							var curInterface = interfacesToCheck[0];
+							derivesService = interfacesToCheck.Contains(typeof(IService));
+							interfacesToCheck = curInterface.GetInterfaces();
 						}
 
 						if(derivesService)
 						{
-							serviceInterfaces.Add(intMutable);
+							serviceInterfaces.Add(interf);
 
-							var toProcess2 = intMutable.GetInterfaces();
+							var baseInterfaces = interf.GetInterfaces();
 							do
 							{
-								var curInterface = toProcess2[0];
+								var curInterface = baseInterfaces[0];
 								if(curInterface != typeof(IService))
-									serviceInterfaces.Add(intMutable);
+									serviceInterfaces.Add(interf);
 
-								toProcess2 = curInterface.GetInterfaces();
-							} while (toProcess2.Length > 0);
+								baseInterfaces = curInterface.GetInterfaces();
+							} while (baseInterfaces.Length > 0);
 						}
 					}
 
@@ -332,9 +331,8 @@ namespace ComponentFramework
 					// created and updated but never returned by GetService.
 					foreach (var serviceInterface in serviceInterfaces)
 					{
-						var mutableInterface = serviceInterface;
-						if (!serviceMap.ContainsKey(mutableInterface))
-							serviceMap.Add(mutableInterface, service);
+						if (!serviceMap.ContainsKey(serviceInterface))
+							serviceMap.Add(serviceInterface, service);
 					}
 				}
 			}
@@ -342,9 +340,8 @@ namespace ComponentFramework
 			//initialize one services after the other
 			foreach (Service s in services)
 			{
-				Service current = s;
-				InjectServices(current);
-				current.Initialize();
+				InjectServices(s);
+				s.Initialize();
 			}
 
 			//sort all components
@@ -353,9 +350,8 @@ namespace ComponentFramework
 			//initialize one component after the other
 			foreach (Component c in components)
 			{
-				Component current = c;
-				InjectServices(current);
-				current.Initialize();
+				InjectServices(c);
+				c.Initialize();
 			}
 		}
 
@@ -443,10 +439,9 @@ namespace ComponentFramework
 		{
 			foreach(Component c in componentsToAdd)
 			{
-				Component current = c;
-				InjectServices(current);
-				current.Initialize();
-				components.Add(current);
+				InjectServices(c);
+				c.Initialize();
+				components.Add(c);
 				// List.Sort is unstable, so components with equal Order may change relative order
 				// on every insertion.
 				components.Sort();
@@ -457,9 +452,8 @@ namespace ComponentFramework
 			// is initialized, then disposed.
 			foreach (Component c in componentsToRemove)
 			{
-				Component current = c;
-				current.Dispose();
-				components.Remove(current);
+				c.Dispose();
+				components.Remove(c);
 			}
 			componentsToRemove.Clear();
 		}
@@ -516,8 +510,7 @@ namespace ComponentFramework
 			// the frame starts.
 			foreach (Component c in components)
 			{
-				Component cur = c;
-				cur.PreDraw();
+				c.PreDraw();
 			}
 
 			//clear everything
@@ -525,14 +518,12 @@ namespace ComponentFramework
 
 			foreach (Component c in components)
 			{
-				Component cur = c;
-				cur.Draw();
+				c.Draw();
 			}
 
 			foreach (Component c in components)
 			{
-				Component cur = c;
-				cur.PostDraw();
+				c.PostDraw();
 			}
 
 			//render to screen
