@@ -11,8 +11,8 @@ namespace FullScreenShaders.Components.Hosts
         TimeSpan totalElapsed;
         int totalLoops, lastLoops;
 
-        public TextHost(ICore provider)
-            : base(provider)
+        public TextHost(ICore core)
+            : base(core)
         {
         }
 
