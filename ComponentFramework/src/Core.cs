@@ -298,17 +298,9 @@ namespace ComponentFramework
 					var serviceInterfaces = new List<Type>();
 					foreach(var interf in type.GetInterfaces())
 					{
-						bool derivesService = false;
-
-						var interfacesToCheck = interf.GetInterfaces();
 						// An interface's GetInterfaces lists every interface it inherits, at any
 						// depth, so IService is found wherever it stands in that list.
-						while(interfacesToCheck.Length > 0 && !derivesService)
-						{
-							var curInterface = interfacesToCheck[0];
-							derivesService = interfacesToCheck.Contains(typeof(IService));
-							interfacesToCheck = curInterface.GetInterfaces();
-						}
+						bool derivesService = interf.GetInterfaces().Contains(typeof(IService));
 
 						if(derivesService)
 						{
